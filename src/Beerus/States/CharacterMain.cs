@@ -1,0 +1,8 @@
+using DBZUtils;
+
+namespace Beerus
+{
+    internal class CharacterMain : DBZCharacterMain
+    {
+    }
+}
