@@ -7,6 +7,7 @@ namespace Beerus
     internal class Prefabs
     {
         internal static BuffDef armor;
+        internal static GameObject sphereProjectile;
 
         internal static void CreatePrefabs()
         {
@@ -20,6 +21,9 @@ namespace Beerus
             armor.isHidden = true;
 
             ContentAddition.AddBuffDef(armor);
+
+            sphereProjectile = PrefabAPI.InstantiateClone(DBZUtils.Prefabs.orbProjectile, "BeerusSphereProjectile");
+            ContentAddition.AddProjectile(sphereProjectile);
         }
     }
 }
