@@ -35,11 +35,8 @@ namespace BepInEx.Configuration
 {
     public class ConfigFile
     {
-        public string ConfigFilePath { get; }
-
         public ConfigFile(string configPath)
         {
-            ConfigFilePath = configPath;
         }
     }
 }

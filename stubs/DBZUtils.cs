@@ -57,7 +57,6 @@ namespace DBZUtils
             string token = name.ToUpper();
             survivorDef = ScriptableObject.CreateInstance<SurvivorDef>();
             survivorDef.name = name;
-            survivorDef.bodyPrefab = body;
             survivorDef.displayNameToken = token + "_NAME";
             survivorDef.descriptionToken = token + "_DESCRIPTION";
             survivorDef.outroFlavorToken = token + "_OUTRO";

@@ -93,9 +93,6 @@ namespace R2API
         {
             SkinDef skinDef = ScriptableObject.CreateInstance<SkinDef>();
             skinDef.name = skin.Name;
-            skinDef.nameToken = skin.NameToken;
-            skinDef.icon = skin.Icon;
-            skinDef.rootObject = skin.RootObject;
             skinDef.rendererInfos = skin.RendererInfos;
             return skinDef;
         }

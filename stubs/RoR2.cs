@@ -102,7 +102,7 @@ namespace RoR2
 
     public class SurvivorDef : ScriptableObject
     {
-        public GameObject bodyPrefab, displayPrefab;
+        public GameObject displayPrefab;
         public Color primaryColor;
         public string displayNameToken, descriptionToken, outroFlavorToken, mainEndingEscapeFailureFlavorToken;
     }
@@ -174,9 +174,6 @@ namespace RoR2
         {
         }
 
-        public string nameToken;
-        public Sprite icon;
-        public GameObject rootObject;
         public CharacterModel.RendererInfo[] rendererInfos;
     }
 
