@@ -1,4 +1,3 @@
-using System;
 using DBZUtils;
 using RoR2;
 using RoR2.Projectile;
@@ -17,12 +16,12 @@ namespace Beerus
 			base.OnEnter();
 			 AkSoundEngine.PostEvent(Sounds.Play_Beerus_Sphere_Cast, base.gameObject);
 			 AkSoundEngine.PostEvent(Sounds.Play_Beerus_Skill, base.gameObject);
-			if ((bool)(UnityEngine.Object)(object)base.eventBehaviour)
+			if (base.eventBehaviour)
 			{
 				base.eventBehaviour.sphereScale = false;
 				base.eventBehaviour.fireSphere = false;
 			}
-			if ((bool)(UnityEngine.Object)(object)base.skillBehaviour && (bool)(UnityEngine.Object)(object)base.kiBehaviour)
+			if (base.skillBehaviour && base.kiBehaviour)
 			{
 				base.skillBehaviour.SetExecutableSkills(3);
 				if (consumeKi)
@@ -30,7 +29,7 @@ namespace Beerus
 					base.kiBehaviour.ConsumeKi(base.skillBehaviour.baseSpecialCost);
 				}
 			}
-			if ((bool)(UnityEngine.Object)(object)base.cameraTargetParams)
+			if (base.cameraTargetParams)
 			{
 				request = base.cameraTargetParams.RequestAimType(CameraTargetParams.AimType.Aura);
 			}
@@ -48,14 +47,13 @@ namespace Beerus
 		public override void FixedUpdate()
 		{
 			base.FixedUpdate();
-			if ((bool)(UnityEngine.Object)(object)base.inputBank && (bool)(UnityEngine.Object)(object)base.characterDirection)
+			if (base.inputBank && base.characterDirection)
 			{
 				Vector2 v = Util.Vector3XZToVector2XY(direction);
 				if (v != Vector2.zero)
 				{
 					v.Normalize();
-					Vector3 moveVector = new Vector3(v.x, 0f, v.y).normalized;
-					base.characterDirection.moveVector = moveVector;
+					base.characterDirection.moveVector = new Vector3(v.x, 0f, v.y).normalized;
 				}
 			}
 			if (base.fixedAge >= duration && base.isAuthority)
@@ -66,13 +64,13 @@ namespace Beerus
 		public override void OnExit()
 		{
 			base.OnExit();
-			if ((bool)(UnityEngine.Object)(object)base.skillBehaviour)
+			if (base.skillBehaviour)
 			{
 				base.skillBehaviour.SetExecutableSkills(-1);
 			}
-			if ((bool)(UnityEngine.Object)(object)base.cameraTargetParams)
+			if (base.cameraTargetParams)
 			{
-				((IDisposable)request).Dispose();
+				request.Dispose();
 			}
 			if (NetworkServer.active)
 			{
