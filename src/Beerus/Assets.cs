@@ -19,11 +19,11 @@ namespace Beerus
                 }
             }
 
-            using (Stream manifestResourceStream2 = Assembly.GetExecutingAssembly().GetManifestResourceStream("Beerus.Beerus.bnk"))
+            using (Stream soundBankStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Beerus.Beerus.bnk"))
             {
-                byte[] array = new byte[manifestResourceStream2.Length];
-                manifestResourceStream2.Read(array, 0, array.Length);
-                SoundAPI.SoundBanks.Add(array);
+                byte[] soundBank = new byte[soundBankStream.Length];
+                soundBankStream.Read(soundBank, 0, soundBank.Length);
+                SoundAPI.SoundBanks.Add(soundBank);
             }
         }
     }
