@@ -147,19 +147,9 @@ namespace R2API.Utils
 
     public static class Reflection
     {
-        private static FieldInfo Field(object instance, string fieldName)
-        {
-            return instance.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        }
-
         public static void SetFieldValue<T>(object instance, string fieldName, T value)
         {
-            Field(instance, fieldName).SetValue(instance, value);
-        }
-
-        public static T GetFieldValue<T>(object instance, string fieldName)
-        {
-            return (T)Field(instance, fieldName).GetValue(instance);
+            instance.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(instance, value);
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Beerus
 
             for (int i = 0; i < skinnedMeshRenderers.Length; i++)
             {
-                CharacterModel.RendererInfo info = new CharacterModel.RendererInfo();
+                CharacterModel.RendererInfo info;
 
                 if (skinnedMeshRenderers[i].gameObject.name != "outline")
                 {
@@ -106,8 +106,6 @@ namespace Beerus
             characterModel.temporaryOverlays = new List<TemporaryOverlay>();
 
             Reflection.SetFieldValue(characterModel, "mainSkinnedMeshRenderer", skinnedMeshRenderers[0]);
-
-            SkinnedMeshRenderer mainSkinnedMeshRenderer = Reflection.GetFieldValue<SkinnedMeshRenderer>(characterModel, "mainSkinnedMeshRenderer");
 
             // Add Models/Skin Controller for skins
             ModelSkinController skinController = bodyPrefab.AddComponent<ModelSkinController>();
@@ -252,23 +250,22 @@ namespace Beerus
                     head,
             };
 
-            foreach (Transform i in ragdollController.bones)
+            foreach (Transform bone in ragdollController.bones)
             {
-                if (i)
+                if (bone)
                 {
-                    i.gameObject.AddComponent<Rigidbody>();
+                    bone.gameObject.AddComponent<Rigidbody>();
 
-                    CapsuleCollider capCollider = i.gameObject.AddComponent<CapsuleCollider>();
+                    CapsuleCollider capCollider = bone.gameObject.AddComponent<CapsuleCollider>();
                     capCollider.radius = 0.0004f;
                     capCollider.height = 0.006f;
 
-                    i.gameObject.layer = LayerIndex.ragdoll.intVal;
+                    bone.gameObject.layer = LayerIndex.ragdoll.intVal;
 
-                    Collider collider = capCollider;
-                    if (collider)
+                    if (capCollider)
                     {
-                        collider.material = physicMat;
-                        collider.sharedMaterial = physicMat;
+                        capCollider.material = physicMat;
+                        capCollider.sharedMaterial = physicMat;
                     }
                 }
             }
